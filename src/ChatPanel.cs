@@ -1,0 +1,28 @@
+using System.Collections.Generic;
+using Photon;
+using EZData;
+using UnityEngine;
+
+public class ChatPanel : Context {
+
+    private List<string> chat = new List<string>();
+
+    private readonly Property<string> _privateInputTextProperty = new Property<string>();
+    public Property<string> InputTextProperty { get { return _privateInputTextProperty; } }
+    public string InputText { get { return InputTextProperty.GetValue(); } set { InputTextProperty.SetValue(value); } }
+
+    /// <summary>
+    /// Очистить консоль */
+    /// </summary>
+    public void Reset()
+    {
+        chat.Clear();
+        Debug.Log("ChatPanel.Reset()");
+    }
+
+    private void Rebild()
+    {
+        Debug.Log("ChatPanel.Rebuild() " + chat);
+    }
+ 
+}

@@ -1,0 +1,15 @@
+using EZData;
+
+public class JumpPanel : Context  {
+    /// <summary>
+    /// Обязательно для асоциации виджета */
+    /// </summary>
+    private readonly Property<bool> _privateVisibleProperty = new Property<bool>();
+    public Property<bool> VisibleProperty { get { return _privateVisibleProperty; } }
+    public bool Visible { get { return VisibleProperty.GetValue(); } set { VisibleProperty.SetValue(value); } }
+
+    public void CloseClick()
+    {
+        Visible = false;
+    }
+}

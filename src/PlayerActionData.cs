@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class PlayerActionData : MonoBehaviour {
+	public float time;
+	public string anim = "Sleep";
+}
