@@ -22,7 +22,7 @@ public class BanerPanel : Context
     /// <summary>
     /// The callback replaces any earlier one, and closeBtn defaults to true.
     /// </summary>
-    public void Show (string text, Action act, bool closeBtn = true)
+    public void Show (string text, Action act = null, bool closeBtn = true)
     {
         _act = act;
         CloseBtn = closeBtn;

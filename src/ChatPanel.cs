@@ -7,6 +7,9 @@ public class ChatPanel : Context {
 
     private List<string> chat = new List<string>();
 
+    private readonly Collection<ChatUnit> _privateUnits = new Collection<ChatUnit>(false);
+    public Collection<ChatUnit> Units { get { return _privateUnits; } }
+
     private readonly Property<string> _privateInputTextProperty = new Property<string>();
     public Property<string> InputTextProperty { get { return _privateInputTextProperty; } }
     public string InputText { get { return InputTextProperty.GetValue(); } set { InputTextProperty.SetValue(value); } }
@@ -17,6 +20,7 @@ public class ChatPanel : Context {
     public void Reset()
     {
         chat.Clear();
+        Units.Clear();
         Debug.Log("ChatPanel.Reset()");
     }
 

@@ -52,6 +52,12 @@ public class MapObjectController :  MonoBehaviour
     {
 		inst = this;
 		objectDic = new Dictionary<float, MapObject>();
+		foreach (MapObjectAsset asset in mapObjectAssetsListTemp) {
+			mapObjectAssets[asset.id] = asset;
+			if (!groups.ContainsKey(asset.group))
+				groups[asset.group] = new List<MapObjectAsset>();
+			groups[asset.group].Add(asset);
+		}
 	}
 
 	public void AddObject (MapObject obj)

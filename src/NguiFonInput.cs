@@ -14,7 +14,7 @@ public class NguiFonInput : MonoBehaviour {
 	
 	void OnPress(bool isPressed)
 	{
-		if(!Ngui.inst.GamePanel.Visible) return;
+		if(!Ngui.inst.GamePanel.Visible && MapObjectController.inst.editable == null) return;
 		if (isPressed) 
 		{
 			isPsess = true;
@@ -22,7 +22,7 @@ public class NguiFonInput : MonoBehaviour {
 		} 
 		else{
 			isPsess = false;
-			if(!removeCube && !scroll && PlayerController.inst.canBuild && deltaTouch < 2)
+			if(!removeCube && !scroll && (PlayerController.inst.canBuild || MapObjectController.inst.editable != null) && deltaTouch < 2)
 			{
 				if(MapObjectController.inst.editable != null)
 				{
