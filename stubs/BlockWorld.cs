@@ -9,6 +9,7 @@ using UnityEngine;
 public class Block
 {
     public string name;
+    public override string ToString() { return name; }
 }
 
 public class BlockSet : MonoBehaviour

@@ -226,7 +226,10 @@ namespace UnityEngine
             FlushDestroy();
         }
 
-        /// <summary>Loads a scene now; notify sends OnLevelWasLoaded (not for the first scene).</summary>
+        /// <summary>
+        /// Loads a scene now: Awake, then Start of the new scripts, then OnLevelWasLoaded to all
+        /// (notify is false for the first scene, as Unity sends none for it).
+        /// </summary>
         public static void LoadLevel(int level, bool notify = true)
         {
             foreach (var go in objects.ToArray())

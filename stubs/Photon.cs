@@ -83,6 +83,7 @@ public class RoomInfo
     public int playerCount { get { return players.Count; } }
     public ExitGames.Client.Photon.Hashtable CustomProperties { get; internal set; }
     public ExitGames.Client.Photon.Hashtable customProperties { get { return CustomProperties; } }
+    public override string ToString() { return Name + " (" + playerCount + "/" + MaxPlayers + ")"; }
 }
 
 public class Room : RoomInfo

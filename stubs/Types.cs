@@ -28,7 +28,6 @@ namespace UnityEngine
         public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
         public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
         public static Vector3 back { get { return new Vector3(0, 0, -1); } }
-        public static Vector3 forward { get { return new Vector3(0, 0, 1); } }
         public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
         public Vector3 normalized { get { float m = magnitude; return m > 0 ? this / m : zero; } }
         public void Normalize() { this = normalized; }
@@ -269,7 +268,6 @@ namespace UnityEngine
             return true;
         }
 
-        public Color GetPixel(int x, int y) { return pixels[y * width + x]; }
         public void SetPixel(int x, int y, Color color) { pixels[y * width + x] = color; }
         public Color[] GetPixels() { return (Color[])pixels.Clone(); }
         public void SetPixels(Color[] colors) { pixels = (Color[])colors.Clone(); }

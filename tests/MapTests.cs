@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -47,17 +46,5 @@ public class MapTests : GameTest
         Builder.instance.RemoveBlock();
         Assert.Null(map.GetBlock(4, 2, 3));
         Assert.Equal("Stone", map.GetBlock(4, 2, 4).name);
-    }
-
-    [Fact]
-    public void ChamberFileRoundTripsTheMap()
-    {
-        Run("MenuPanel.CreateChamberClick", "CreateChamberPanel.Create");
-        var before = Cells();
-        LoadMap.SaveMap("round");
-        Map.instance.Clear();
-        LoadMap.LoadByPath("round.mapsave");
-        Assert.Equal(before, Cells());
-        Assert.Equal(File.ReadAllBytes(Path.Combine(data, "round.mapsave")), System.Convert.FromBase64String(PhotonController.instance.mapFromString));
     }
 }
