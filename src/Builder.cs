@@ -5,8 +5,8 @@ using UnityEngine;
 /// the map's blocks.
 /// </summary>
 public class Builder : MonoBehaviour {
+	public const float DISTANCE = 100f;
 	public static Builder instance;
-	public float distance = 100f;
 	Block selectedBlock;
 
 	void Awake() {
@@ -23,7 +23,7 @@ public class Builder : MonoBehaviour {
 
 	bool Aim(out Ray ray, out float hit) {
 		ray = Camera.main.ScreenPointToRay(Input.mousePosition);
-		hit = distance;
+		hit = DISTANCE;
 		return MapRayIntersection.Raycast(Map.instance, ray, ref hit);
 	}
 

@@ -35,8 +35,9 @@ public class InGameTests : GameTest
         Assert.Equal(before, Blocks());
         Run("@rpc Bob ChangeCanBuild true");
         Assert.Equal("You may build again", Ui.BanerPanel.Text);
-        PlaceObject("Furniture", 1, "tap 400 150", false);
-        Run("tap 400 300");
+        PlaceObject("Furniture", 1, "tap 400 150");
+        Run("GamePanel.InventoryClick", "InventoryPanel.Folders[0].Use", "InventoryPanel.Units[1].Use", "tap 400 150", "tap 400 300");
+        Assert.True(Ui.EditObjectPanel.Visible);
         Assert.Equal(before, Blocks());
     }
 
