@@ -161,7 +161,6 @@ namespace UnityEngine
             get
             {
                 if (waitFor is AsyncOperation op) return op.isDone;
-                if (waitFor is Coroutine co) return co.done;
                 return Time.time >= wake;
             }
         }
