@@ -48,7 +48,7 @@ public class MapObjectController :  MonoBehaviour
 
 	public Dictionary<float, MapObject>.ValueCollection objectList { get { return objectDic.Values; } }
 
-	void Start ()
+	void Awake ()
     {
 		inst = this;
 		objectDic = new Dictionary<float, MapObject>();

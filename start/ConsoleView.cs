@@ -2,6 +2,7 @@
 // short stretch of frames. See README.md for the commands.
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
@@ -11,6 +12,8 @@ using UnityEngine;
 public static class ConsoleView
 {
     const BindingFlags Members = BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static;
+    /// <summary>The one instance of each item class that no window holds, made on first use.</summary>
+    static readonly Dictionary<Type, object> items = new Dictionary<Type, object>();
 
     public static void Run(string line)
     {
@@ -37,7 +40,7 @@ public static class ConsoleView
             case "@move": GameServer.Move(words[1], (Vector3)GameServer.Parse(string.Join(",", words.Skip(2)), typeof(Vector3))); return;
         }
         int equals = line.IndexOf('=');
-        if (equals > 0)
+        if (equals > 0 && !line.Substring(0, equals).Trim().Contains(' '))
         {
             string[] path = line.Substring(0, equals).Trim().Split('.');
             Set(Walk(path), path.Last(), line.Substring(equals + 1).Trim());
@@ -96,9 +99,22 @@ public static class ConsoleView
         PropertyInfo panel = typeof(Ui).GetProperty(name);
         if (panel != null) return panel.GetValue(Ngui.inst);
         Type type = new[] { typeof(Ngui).Assembly, typeof(Engine).Assembly }.SelectMany(a => a.GetTypes())
-            .Where(t => t.Name == name).OrderBy(t => t.Namespace != null).FirstOrDefault();
+            .Where(t => t.Name == name).OrderBy(t => t.IsNested).ThenBy(t => t.Namespace != null).FirstOrDefault();
         if (type == null) throw new ArgumentException("unknown name " + name);
+        if (typeof(Context).IsAssignableFrom(type) && type.GetConstructor(new Type[0]) != null && !Held(type))
+        {
+            if (!items.ContainsKey(type)) items[type] = Activator.CreateInstance(type);
+            return items[type];
+        }
         return typeof(Component).IsAssignableFrom(type) ? (object)UnityEngine.Object.FindObjectOfType(type) ?? type : type;
+    }
+
+    /// <summary>Whether a window is of that class or holds items of it.</summary>
+    static bool Held(Type type)
+    {
+        Type[] windows = typeof(Ui).GetProperties().Select(p => p.PropertyType).ToArray();
+        return type == typeof(Ui) || windows.Contains(type) || windows.SelectMany(w => w.GetProperties())
+            .Any(p => p.PropertyType.IsGenericType && p.PropertyType.GetGenericArguments()[0] == type);
     }
 
     static string Name(string segment) { int i = segment.IndexOf('['); return i < 0 ? segment : segment.Substring(0, i); }

@@ -226,8 +226,8 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Loads a scene now: Awake, then Start of the new scripts, then OnLevelWasLoaded to all
-        /// (notify is false for the first scene, as Unity sends none for it).
+        /// Loads a scene now: Awake, then OnLevelWasLoaded to all (notify is false for the first
+        /// scene, as Unity sends none for it), then Start of the new scripts, as Unity orders them.
         /// </summary>
         public static void LoadLevel(int level, bool notify = true)
         {
@@ -235,8 +235,8 @@ namespace UnityEngine
                 if (!Root(go).keep) DestroyNow(go);
             Application.loadedLevel = level;
             Build(scenes[level]);
-            StartPending();
             if (notify) Broadcast("OnLevelWasLoaded", level);
+            StartPending();
             if (pendingOperation != null) pendingOperation.isDone = true;
             pendingOperation = null;
         }

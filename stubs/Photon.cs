@@ -195,7 +195,11 @@ public static class PhotonNetwork
 
     public static void Disconnect()
     {
-        if (room != null) Leave(player);
+        if (room != null)
+        {
+            Leave(player);
+            Callback("OnLeftRoom");
+        }
         connected = false;
         Debug.Log("Photon: disconnected");
         Callback("OnDisconnectedFromPhoton");
@@ -352,7 +356,8 @@ public static class GameServer
         PhotonNetwork.queue.Add(() =>
         {
             var views = Engine.All<PhotonView>().OrderBy(v => v.owner == sender ? 0 : 1).ToArray();
-            if (!views.Any(v => v.Execute(method, args, sender))) Debug.LogWarning("Photon: no RPC " + method);
+            try { if (!views.Any(v => v.Execute(method, args, sender))) Debug.LogWarning("Photon: no RPC " + method); }
+            catch (Exception e) { Debug.LogError(e.Message); }
         });
     }
 

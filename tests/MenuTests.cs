@@ -156,6 +156,15 @@ public class MenuTests : GameTest
         Assert.False(Ui.BanerPanel.Visible);
         Run("PhotonController.Disconect", "PhotonController.Connect");
         Assert.True(PhotonNetwork.connected);
+
+        EnterLand();
+        Run("PhotonController.Disconect");
+        Assert.Null(PhotonNetwork.room);
+        Assert.True(Ui.MsgSaveLandPanel.Visible && !Ui.GamePanel.Visible && !Ui.BanerPanel.Visible);
+        Run("MsgSaveLandPanel.CloseClick", "wait 5");
+        Assert.True(PhotonNetwork.connected);
+        Assert.Equal(0, Application.loadedLevel);
+        Assert.True(Ui.MenuPanel.Visible);
     }
 
     [Fact]
@@ -170,10 +179,11 @@ public class MenuTests : GameTest
     [Fact]
     public void SaveMapToFileAppendsAStandardMap()
     {
-        LoadMap.SaveMapToFile("Extra", "AA==", "AA==");
+        Run("LoadMap.SaveMapToFile Extra AA== AQ==");
         LoadMap.mapName.Clear(); LoadMap.mapData.Clear(); LoadMap.mapScreenShot.Clear();
         LoadMap.GetStandartMapsLoad();
         Assert.Equal(new[] { "Green Island", "Twin Hills", "Lagoon", "Extra" }, LoadMap.mapName);
+        Assert.Equal(new[] { "AA==", "AQ==" }, new[] { LoadMap.mapData[3], LoadMap.mapScreenShot[3] });
     }
 
     [Fact]
@@ -181,8 +191,7 @@ public class MenuTests : GameTest
     {
         LoadMap.mapName.Clear(); LoadMap.mapData.Clear(); LoadMap.mapScreenShot.Clear();
         LoadMap.GetStandartMapsLoad();
-        new LandUnit { Saves = LoadMap.mapData[2] }.Use();
-        Engine.Run(0.5f);
+        Run("LandUnit.Saves = " + LoadMap.mapData[2], "LandUnit.Use");
         Assert.Equal("sl.V.1.04_TO DO LOAD NAME", PhotonNetwork.room.Name);
         Assert.Equal(Convert.FromBase64String(LoadMap.mapData[2]), PhotonNetwork.room.CustomProperties["map"]);
     }
