@@ -11,8 +11,16 @@ public class ChatHelper : MonoBehaviour {
 		instance = this;
 	}
 
+	/// <summary>
+	/// A line typed and not yet sent stops the player's moving and building.
+	/// </summary>
+	void Update() {
+		PlayerController.inst.enterChat = !string.IsNullOrEmpty(Ngui.inst.ChatPanel.InputText);
+	}
+
 	public void ResetChat() {
 		privatePlayer = null;
+		Ngui.inst.ChatPanel.InputText = string.Empty;
 		Ngui.inst.ChatPanel.Reset();
 	}
 

@@ -13,10 +13,7 @@ public class GameMenuPanel : Context {
     {
         Visible = true;
 
-        if (PhotonNetwork.isMasterClient)
-        { 
-            BanVisible = true;
-        }
+        BanVisible = PhotonNetwork.isMasterClient;
     }
 
     public void CloseClick()

@@ -64,6 +64,8 @@ public class SavedLandStartPanel : Context
         if (map.Length > 0)
         {
             LoadMap.Load(map);
+            PhotonController.instance.roomData.type = RoomType.Land;
+            PhotonController.instance.roomData.name = mapname;
             // The room uses the slot's saved name and a limit of 20, the same value the other room
             // entry points pass.
             PhotonController.instance.CreateRoom(mapname, Password, true, true, 20);

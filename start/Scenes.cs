@@ -120,7 +120,9 @@ public static class Scenes
             id = id, name = name, group = id < 2 ? "Furniture" : "Outdoor", active = true,
             silver = 10 * (id + 1), gold = id, image = Blank(name + " image") }).ToList();
 
-        Make("Builder").AddComponent<Builder>();
+        var builder = Make("Builder");
+        builder.AddComponent<PhotonView>();
+        builder.AddComponent<Builder>();
         var inventory = Make("Inventory icon");
         inventory.AddComponent<InventoryIcon>().scrollView = inventory.AddComponent<UIScrollView>();
         Make("Game initializer").AddComponent<GameInitializer>();

@@ -17,13 +17,21 @@ public class InGameTests : GameTest
     }
 
     [Fact]
-    public void TapPutsTheSelectedBlockAndHoldRemovesOne()
+    public void TapPutsTheSelectedBlockAndHoldRemovesOneForEveryPlayer()
     {
         int before = Blocks();
-        Run("tap 400 300");
+        Run("@join Bob", "tap 400 300");
         Assert.Equal(before + 1, Blocks());
+        Assert.Matches(@"RPC SetBlock\(\(.+\), 0\) sent to Bob", output.ToString());
         Run("hold 400 300");
         Assert.Equal(before, Blocks());
+        Run("@rpc Bob SetBlock 2,10,2 4");
+        Assert.Equal("Wood", Map.instance.GetBlock(2, 10, 2).name);
+
+        Run("GameMenuPanel.ExitClick", "MsgSaveLandPanel.CloseClick", "MenuPanel.RoomsClick", "RoomsPanel.Units[0].Use");
+        Assert.False(PhotonNetwork.isMasterClient);
+        Assert.Equal("Wood", Map.instance.GetBlock(2, 10, 2).name);
+        Assert.Equal(before + 1, Blocks());
     }
 
     [Fact]
@@ -35,6 +43,10 @@ public class InGameTests : GameTest
         Assert.Equal(before, Blocks());
         Run("@rpc Bob ChangeCanBuild true");
         Assert.Equal("You may build again", Ui.BanerPanel.Text);
+        Run("ChatPanel.InputText = hi", "tap 400 300");
+        Assert.Equal(before, Blocks());
+        Run("ChatHelper.Send", "hold 400 300");
+        Assert.Equal(--before, Blocks());
         PlaceObject("Furniture", 1, "tap 400 150");
         Run("GamePanel.InventoryClick", "InventoryPanel.Folders[0].Use", "InventoryPanel.Units[1].Use", "tap 400 150", "tap 400 300");
         Assert.True(Ui.EditObjectPanel.Visible);

@@ -99,6 +99,11 @@ public class MenuTests : GameTest
         Assert.Equal("sl.V.1.04_Saved land", PhotonNetwork.room.Name);
         Assert.Equal("secret", PhotonNetwork.room.CustomProperties["password"]);
         Assert.Equal(saved, PhotonNetwork.room.CustomProperties["map"]);
+
+        Run("GameMenuPanel.ExitClick", "MsgSaveLandPanel.CloseClick", "MenuPanel.CreateChamberClick", "CreateChamberPanel.Create",
+            "GameMenuPanel.ExitClick", "MsgSaveLandPanel.CloseClick", "MenuPanel.LandsClick", "LandsPanel.Use2", "SavedLandStartPanel.StartRoom",
+            "GamePanel.GameMenuClick", "GameMenuPanel.SaveClick");
+        Assert.True(Ui.LandsPanel.Visible && !Ui.LandsPanel.IsLoad && !Ui.SaveChamberPanel.Visible);
     }
 
     [Fact]

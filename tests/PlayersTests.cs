@@ -52,7 +52,7 @@ public class PlayersTests : GameTest
     void JoinBobsRoom()
     {
         EnterLand("Bobs");
-        Run("@join Bob", "GameMenuPanel.ExitClick", "MsgSaveLandPanel.CloseClick", "MenuPanel.RoomsClick", "RoomsPanel.Units[0].Use");
+        Run("@join Bob", "GamePanel.GameMenuClick", "GameMenuPanel.ExitClick", "MsgSaveLandPanel.CloseClick", "MenuPanel.RoomsClick", "RoomsPanel.Units[0].Use");
         Assert.False(PhotonNetwork.isMasterClient);
     }
 
