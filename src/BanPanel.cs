@@ -32,7 +32,7 @@ public class BanPanel : Context {
             PhotonController.instance.photonView.RPC("ChangeCanBuild", item.Player, item.CanBuild);
         }
 
-        PhotonNetwork.room.SetCustomProperties(img);
+        PhotonNetwork.room.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "PlayersIsBuild", img } });
     }
 
     public void OpenClick()

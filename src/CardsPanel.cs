@@ -76,10 +76,9 @@ public class CardsPanel : Context
     {
         Visible = true;
 
-        CreateRoomHelper.inst.OnChangeBuildToggle(CanBuild);
-
         Name = "Random room name " + UnityEngine.Random.Range(0, 1000);
         CanBuild = true;
+        CreateRoomHelper.inst.OnChangeBuildToggle(CanBuild);
         Password = null;
         MaxPlayers = 20;
 

@@ -53,10 +53,9 @@ public class CreateRoomPanel : Context {
             return;
         }
 
-        CreateRoomHelper.inst.OnChangeBuildToggle(CanBuild);
-
         Name = "Random room name " + UnityEngine.Random.Range(0, 1000);
         CanBuild = true;
+        CreateRoomHelper.inst.OnChangeBuildToggle(CanBuild);
         Password = null;
         MaxPlayers = 20;        
     }

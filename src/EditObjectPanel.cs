@@ -24,7 +24,7 @@ public class EditObjectPanel : Context
         get { return RotationProperty.GetValue(); }
         set
         {
-            MapObjectController.inst.editable.transform.Rotate(new Vector3(0, value, 0));
+            MapObjectController.inst.editable.transform.eulerAngles = new Vector3(0, value, 0);
             RotationProperty.SetValue(value);
         }
     }

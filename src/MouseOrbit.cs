@@ -8,6 +8,7 @@ public class MouseOrbit : MonoBehaviour {
 	/// cameras.
 	/// </summary>
 	public static float distance = 10.0f;
+	public float distanceMin = 1f;
 	public float xSpeed = 250.0f;
 	public float ySpeed = 120.0f;
 
@@ -60,7 +61,7 @@ public class MouseOrbit : MonoBehaviour {
 		if (target) {
 
 			float scroll = Input.GetAxis("Mouse ScrollWheel");
-			distance -= scroll * 3;
+			distance = Mathf.Max(distance - scroll * 3, distanceMin);
 
 			x += (FPSInputController.mDelta.x * xSpeed) * Time.deltaTime;
 			y -= (FPSInputController.mDelta.y * ySpeed) * Time.deltaTime;

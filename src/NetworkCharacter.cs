@@ -64,8 +64,15 @@ public class NetworkCharacter : Photon.MonoBehaviour {
 			
 			transform.position = Vector3.Lerp(transform.position, correctPlayerPos, Time.deltaTime * 5);
 			transform.rotation = Quaternion.Lerp(transform.rotation, correctPlayerRot, Time.deltaTime * 5);
-			_nameUnit.Position = transform.position;
+			if(_nameUnit != null)
+				_nameUnit.Position = transform.position;
 		}
+	}
+
+	void OnDestroy()
+	{
+		if(_nameUnit != null)
+			Ngui.inst.PlayersNamePanel.Units.Remove(_nameUnit);
 	}
 	
  

@@ -59,8 +59,9 @@ public class PhotonController : Photon.MonoBehaviour {
 			int count = 0;
 			RoomInfo[] rooms = PhotonNetwork.GetRoomList();
 			Ngui.inst.RoomsPanel.Units.Clear();
+			RoomsNames.Clear();
 			foreach (RoomInfo room in rooms) {
-				string[] strings = room.Name.Split('_');
+				string[] strings = room.Name.Split(new[] { '_' }, 2);
 				if (hashRoom != strings[0]) continue;
 				bool isEdit = true;
 				if (room.CustomProperties["isBuild"] != null) {
@@ -145,6 +146,8 @@ public class PhotonController : Photon.MonoBehaviour {
 		Debug.Log("PhotonController.ConnectToRoom: " + roomName);
 		PhotonNetwork.JoinRoom(roomName);
 
+		PlayerController.inst.Reset();
+
 		Ngui.inst.BanerPanel.Show(Localization.Get("MsgJoinRoom"));
 		Ngui.inst.RoomsPanel.Visible = false;
 	}
@@ -162,7 +165,7 @@ public class PhotonController : Photon.MonoBehaviour {
 
 		Ngui.inst.BanerPanel.Hide();
 
-		Ngui.inst.LandsPanel.RoomName = PhotonNetwork.room.Name.Split('_')[1] as string;
+		Ngui.inst.LandsPanel.RoomName = PhotonNetwork.room.Name.Split(new[] { '_' }, 2)[1] as string;
 	}
 
 	private void OnPhotonJoinRoomFailed(object[] codeAndMsg) {
@@ -170,9 +173,8 @@ public class PhotonController : Photon.MonoBehaviour {
 
 		if (codeAndMsg.Length > 0) {
 			Debug.LogError(codeAndMsg[0]);
-		} else {
-			Ngui.inst.BanerPanel.Show(Localization.Get("MsgRoomFull"),null, true);
 		}
+		Ngui.inst.BanerPanel.Show(Localization.Get("MsgRoomFull"),null, true);
 	}
 
 	private IEnumerator LoadLevel() {
@@ -203,6 +205,8 @@ public class PhotonController : Photon.MonoBehaviour {
 	}
 
 	private void OnPhotonPlayerConnected(PhotonPlayer player) {
+		if (!PhotonNetwork.isMasterClient) return;
+
 		byte[] byteArray = ObjectByte();
 
 		Debug.Log("byteArrayObject "+ byteArray.Length);
@@ -215,7 +219,7 @@ public class PhotonController : Photon.MonoBehaviour {
 		string player_key = "Player"+player.ID;
 		
 		table.Add(player_key,isBuild.ToString());
-		PhotonNetwork.room.SetCustomProperties(table);
+		PhotonNetwork.room.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "PlayersIsBuild", table } });
 
 		photonView.RPC("SetCanBuild", player, isBuild);
 	}
@@ -231,12 +235,14 @@ public class PhotonController : Photon.MonoBehaviour {
 	}
 
 	[PunRPC]
-	private void SetCanBuild(bool value) {
+	private void SetCanBuild(bool value, PhotonMessageInfo info) {
+		if (info.sender != PhotonNetwork.masterClient) return;
 		PlayerController.inst.canBuild = value;
 	}
 
 	[PunRPC]
-	private void ChangeCanBuild(bool value) {
+	private void ChangeCanBuild(bool value, PhotonMessageInfo info) {
+		if (info.sender != PhotonNetwork.masterClient) return;
 		if(PlayerController.inst.canBuild != value) {
 			PlayerController.inst.canBuild = value;
 			if(value) {
@@ -337,7 +343,7 @@ public class PhotonController : Photon.MonoBehaviour {
 		string player_key = "Player"+player.ID;
 		
 		table.Remove(player_key);
-		PhotonNetwork.room.SetCustomProperties(table);
+		PhotonNetwork.room.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "PlayersIsBuild", table } });
 		
 		photonView.RPC("ClearAllReferenceByPlayer",
 		               PhotonTargets.All,
@@ -350,7 +356,8 @@ public class PhotonController : Photon.MonoBehaviour {
 	}
 
 	[PunRPC]
-	private void Ban() {
+	private void Ban(PhotonMessageInfo info) {
+		if (info.sender != PhotonNetwork.masterClient) return;
 		PhotonNetwork.LeaveRoom();
 		Debug.Log("IsBanned");
 		Ngui.inst.BanerPanel.Show(Localization.Get("IsBanned"), null, true);

@@ -245,7 +245,7 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (var go in objects.ToArray()) DestroyNow(go);
-            destroyQueue.Clear(); coroutines.Clear(); invokes.Clear();
+            destroyQueue.Clear(); coroutines.Clear(); invokes.Clear(); Input.axes.Clear();
             pendingLevel = -1;
             Time.time = 0;
         }
@@ -353,6 +353,7 @@ namespace UnityEngine
                 else if (obj is Component c && !c.destroyed)
                 {
                     if (c is MonoBehaviour mb && mb.enabled) Call(mb, "OnDisable");
+                    if (c is MonoBehaviour) Call(c, "OnDestroy");
                     c.destroyed = true;
                     c.gameObject.components.Remove(c);
                 }
@@ -367,6 +368,7 @@ namespace UnityEngine
             foreach (var c in go.components.ToArray())
             {
                 if (c is MonoBehaviour mb && mb.enabled) Call(mb, "OnDisable");
+                if (c is MonoBehaviour) Call(c, "OnDestroy");
                 c.destroyed = true;
             }
             go.destroyed = true;
@@ -520,13 +522,14 @@ namespace UnityEngine
         public int fingerId;
     }
 
-    /// <summary>Input state is set by the host (a tap sets mousePosition).</summary>
+    /// <summary>Input state is set by the host (a tap sets mousePosition; axes by name).</summary>
     public static class Input
     {
         public static Vector3 mousePosition;
         public static Touch[] touches = new Touch[0];
         public static int touchCount { get { return touches.Length; } }
         public static Touch GetTouch(int index) { return touches[index]; }
-        public static float GetAxis(string axis) { return 0; }
+        public static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
+        public static float GetAxis(string axis) { float value; return axes.TryGetValue(axis, out value) ? value : 0; }
     }
 }

@@ -43,6 +43,7 @@ namespace EZData
         public Collection(bool isList) { }
         public int Count { get { return items.Count; } }
         public void Add(T item) { items.Add(item); }
+        public bool Remove(T item) { return items.Remove(item); }
         public void Clear() { items.Clear(); }
         public T GetItem(int index) { return items[index]; }
         public IEnumerator<T> GetEnumerator() { return items.GetEnumerator(); }

@@ -104,6 +104,7 @@ namespace UnityEngine
         public static float Clamp(float value, float min, float max) { return Math.Max(min, Math.Min(max, value)); }
         public static float Clamp01(float value) { return Clamp(value, 0, 1); }
         public static float Abs(float value) { return Math.Abs(value); }
+        public static float Max(float a, float b) { return Math.Max(a, b); }
         public static int RoundToInt(float value) { return (int)Math.Round(value); }
         public static int FloorToInt(float value) { return (int)Math.Floor(value); }
 

@@ -14,6 +14,11 @@ public class InGameTests : GameTest
         Assert.False(Ui.MenuPanel.Visible);
         Vector3 target = PlayerController.inst.player.transform.position + new Vector3(0, 2, 0);
         Assert.Equal(10, (Camera.main.transform.position - target).magnitude, 1);
+        Input.axes["Mouse ScrollWheel"] = 10;
+        Engine.Frame();
+        float zoomed = MouseOrbit.distance;
+        MouseOrbit.distance = 10;
+        Assert.True(zoomed > 0);
     }
 
     [Fact]
@@ -38,7 +43,8 @@ public class InGameTests : GameTest
     public void NothingIsBuiltWhileBuildingIsNotAllowedOrWhileEditing()
     {
         int before = Blocks();
-        Run("@join Bob", "@rpc Bob ChangeCanBuild false", "tap 400 300", "hold 400 300");
+        Run("@join Bob", "GameMenuPanel.ExitClick", "MsgSaveLandPanel.CloseClick", "MenuPanel.RoomsClick", "RoomsPanel.Units[0].Use",
+            "@rpc Bob ChangeCanBuild false", "tap 400 300", "hold 400 300");
         Assert.EndsWith(" has taken away your right to build", Ui.BanerPanel.Text);
         Assert.Equal(before, Blocks());
         Run("@rpc Bob ChangeCanBuild true");
@@ -122,7 +128,11 @@ public class InGameTests : GameTest
         Assert.Equal(placed, chair.transform.position);
         Assert.Equal(0, chair.transform.eulerAngles.y, 1);
 
-        Run("tap 400 150", "EditObjectPanel.Rotation = 45", "tap 300 200", "EditObjectPanel.Apply");
+        Run("tap 400 150");
+        Ui.EditObjectPanel.Rotation = 30;
+        Ui.EditObjectPanel.Rotation = 45;
+        Assert.Equal(45, chair.transform.eulerAngles.y, 1);
+        Run("tap 300 200", "EditObjectPanel.Apply");
         MapObject mo = MapObjectController.inst.objectList.Single();
         Assert.Equal(45, mo.rotation);
         Assert.Equal(chair.transform.position, mo.position);
@@ -154,6 +164,10 @@ public class InGameTests : GameTest
         Run("tap 400 150", "SelectedObjectPanel.Actions[0].Use", "GamePanel.CancelAnimClick");
         Assert.False(action.isBusy);
         Assert.False(PlayerController.inst.isFreeze);
+
+        Run("@join Bob", "tap 400 150", "SelectedObjectPanel.Actions[0].Use", "GameMenuPanel.ExitClick", "MsgSaveLandPanel.CloseClick",
+            "MenuPanel.RoomsClick", "RoomsPanel.Units[0].Use");
+        Assert.True(PlayerController.inst.canMove);
     }
 
     [Fact]

@@ -150,6 +150,15 @@ public class MenuTests : GameTest
     }
 
     [Fact]
+    public void JoiningAFullRoomShowsThatItIsFull()
+    {
+        Run("MenuPanel.GameClick", "CreateRoomPanel.MaxPlayers = 1", "CreateRoomPanel.Create", "@join Bob",
+            "GameMenuPanel.ExitClick", "MsgSaveLandPanel.CloseClick", "MenuPanel.RoomsClick", "RoomsPanel.Units[0].Use");
+        Assert.Null(PhotonNetwork.room);
+        Assert.Equal("The room is full", Ui.BanerPanel.Text);
+    }
+
+    [Fact]
     public void DisconnectShowsTheMessageAndTheGameConnectsAgain()
     {
         Run("PhotonController.Disconect");

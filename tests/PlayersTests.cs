@@ -10,6 +10,7 @@ public class PlayersTests : GameTest
         Run("MenuPanel.GameClick", "CreateRoomHelper.OnChangeBuildToggle false", "CreateRoomPanel.Create", "@join Bob");
         var rights = (ExitGames.Client.Photon.Hashtable)PhotonNetwork.room.CustomProperties["PlayersIsBuild"];
         Assert.Equal("False", rights["Player2"]);
+        Assert.Null(PhotonNetwork.room.CustomProperties["Player2"]);
         Assert.Contains("RPC CreateObjectOnList(byte[", output.ToString());
         Assert.Contains("RPC SetCanBuild(False) sent to Bob", output.ToString());
         Assert.Equal("Bob", Character("Bob").GetComponentsInChildren<TextMesh>().Single().text);
@@ -41,6 +42,7 @@ public class PlayersTests : GameTest
         Assert.True(bob.Name == "Bob" && bob.CanBuild);
         Run("BanPanel.Units[0].CanBuild = false", "BanPanel.CloseClick");
         Assert.Equal("False", ((ExitGames.Client.Photon.Hashtable)PhotonNetwork.room.CustomProperties["PlayersIsBuild"])["Player2"]);
+        Assert.Null(PhotonNetwork.room.CustomProperties["Player2"]);
         Assert.Contains("RPC ChangeCanBuild(False) sent to Bob", output.ToString());
         Run("GamePanel.GameMenuClick", "GameMenuPanel.BanClick");
         Assert.False(Ui.BanPanel.Units.Single().CanBuild);
@@ -67,10 +69,24 @@ public class PlayersTests : GameTest
         Assert.False(PlayerController.inst.canBuild);
         Run("@rpc Bob ChangeCanBuild true");
         Assert.True(PlayerController.inst.canBuild);
+        Run("@join Carl", "@rpc Carl ChangeCanBuild false", "@rpc Carl SetCanBuild false", "@rpc Carl Ban");
+        Assert.DoesNotContain("sent to Carl", output.ToString());
+        Assert.True(PlayerController.inst.canBuild);
+        Assert.NotNull(PhotonNetwork.room);
         Run("@rpc Bob Ban");
         Assert.Null(PhotonNetwork.room);
         Assert.Contains("IsBanned", output.ToString());
         Assert.True(Ui.MsgSaveLandPanel.Visible);
+    }
+
+    [Fact]
+    public void CharacterWithNoOwnerOfAnotherClientMovesWithoutANameLabel()
+    {
+        JoinBobsRoom();
+        Object.Instantiate(Resources.Load<GameObject>("Knight v1.2"));
+        Run("wait 1");
+        Assert.DoesNotContain("NullReferenceException", output.ToString());
+        Assert.Equal("Bob", Ui.PlayersNamePanel.Units.Single().Name);
     }
 
     [Fact]
