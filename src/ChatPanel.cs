@@ -24,7 +24,7 @@ public class ChatPanel : Context {
         Debug.Log("ChatPanel.Reset()");
     }
 
-    private void Rebild()
+    private void Rebuild()
     {
         Debug.Log("ChatPanel.Rebuild() " + chat);
     }

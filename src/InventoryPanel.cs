@@ -25,11 +25,11 @@ public class InventoryPanel : Context {
     public Collection<BlockUnit> Units { get { return _privateUnits; } }
     private readonly Collection<FolderUnit> _privateFolders = new Collection<FolderUnit>(false);
     public Collection<FolderUnit> Folders { get { return _privateFolders; } }
-    string _curentFolder = string.Empty;
+    string _currentFolder = string.Empty;
 
     public void CloseClick()
     {
-        if (_curentFolder != string.Empty)
+        if (_currentFolder != string.Empty)
             CloseFolder();
         else
             Visible = false;        
@@ -37,7 +37,7 @@ public class InventoryPanel : Context {
 
     void CloseFolder()
     {
-        _curentFolder = string.Empty;
+        _currentFolder = string.Empty;
         Units.Clear();
         Folders.Add(new FolderUnit { Name = "Blocks" });
 
@@ -53,7 +53,7 @@ public class InventoryPanel : Context {
     public void OpenFolder(string nameFolder)
     {
         Folders.Clear();
-        _curentFolder = nameFolder;
+        _currentFolder = nameFolder;
 
         Units.Clear();
         ResetPositionByScroll();

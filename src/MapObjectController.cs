@@ -14,7 +14,7 @@ public class MapObject
 public class MapObjectData
 {
 	public int id;
-	public int grooup;
+	public int group;
 }
 
 public class MapObjectController :  MonoBehaviour
@@ -178,11 +178,11 @@ public class MapObjectController :  MonoBehaviour
 		objectDic.Add(pos.x, obj);
     }
 
-	public void TryBuyObject (GameObject obj, Action onSeccess, Action onFail)
+	public void TryBuyObject (GameObject obj, Action onSuccess, Action onFail)
 	{
 		var type = obj.GetComponent<ReferenceMapObject>().mo.type;
 
-        ArnumServer.instance.TryBuyObject(type, onSeccess, onFail);
+        ArnumServer.instance.TryBuyObject(type, onSuccess, onFail);
 	}
 }
 

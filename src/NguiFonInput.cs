@@ -4,9 +4,9 @@ public class NguiFonInput : MonoBehaviour {
 
 	public float deltaFingerDistance;
 	private float deltaTouch;
-	bool isPsess;
-	float mainPoseX;
-	float mainPoseY;
+	bool isPressing;
+	float mainPosX;
+	float mainPosY;
 	float timeClick;
 	bool	removeCube;
 	bool	scroll;
@@ -17,11 +17,11 @@ public class NguiFonInput : MonoBehaviour {
 		if(!Ngui.inst.GamePanel.Visible && MapObjectController.inst.editable == null) return;
 		if (isPressed) 
 		{
-			isPsess = true;
+			isPressing = true;
 			deltaTouch = 0;
 		} 
 		else{
-			isPsess = false;
+			isPressing = false;
 			if(!removeCube && !scroll && (PlayerController.inst.canBuild || MapObjectController.inst.editable != null) && deltaTouch < 2)
 			{
 				if(MapObjectController.inst.editable != null)
@@ -77,8 +77,8 @@ public class NguiFonInput : MonoBehaviour {
 			}
 
 
-			mainPoseX = 0;
-			mainPoseY = 0;
+			mainPosX = 0;
+			mainPosY = 0;
 
 			removeCube = false;
 		}
@@ -88,7 +88,7 @@ public class NguiFonInput : MonoBehaviour {
 	void Update(){
 		
 		if(!Ngui.inst.GamePanel.Visible) return;
-		if(isPsess && !scroll){
+		if(isPressing && !scroll){
 
 			bool isWorks = Input.GetAxis("Horizontal") != 0;
 			
@@ -107,17 +107,17 @@ public class NguiFonInput : MonoBehaviour {
 
 			if(FPSInputController.inputJostic == Vector2.zero && !isWorks){
 				
-				if(mainPoseX == 0) mainPoseX = Input.mousePosition.x;
+				if(mainPosX == 0) mainPosX = Input.mousePosition.x;
 				else
-					mainPoseX = Mathf.Lerp( mainPoseX, Input.mousePosition.x,Time.deltaTime * 5);
+					mainPosX = Mathf.Lerp( mainPosX, Input.mousePosition.x,Time.deltaTime * 5);
 
-				if(mainPoseY == 0) mainPoseY = Input.mousePosition.y;
+				if(mainPosY == 0) mainPosY = Input.mousePosition.y;
 				else
-					mainPoseY= Mathf.Lerp( mainPoseY, Input.mousePosition.y,Time.deltaTime * 5);
+					mainPosY= Mathf.Lerp( mainPosY, Input.mousePosition.y,Time.deltaTime * 5);
 
 				if(timeClick > 0.1){
-					FPSInputController.mDelta.x = (-mainPoseX + Input.mousePosition.x) * Time.deltaTime / 7;
-					FPSInputController.mDelta.y = (-mainPoseY + Input.mousePosition.y) * Time.deltaTime / 7;
+					FPSInputController.mDelta.x = (-mainPosX + Input.mousePosition.x) * Time.deltaTime / 7;
+					FPSInputController.mDelta.y = (-mainPosY + Input.mousePosition.y) * Time.deltaTime / 7;
 
 					deltaTouch += Mathf.Abs(FPSInputController.mDelta.x) + Mathf.Abs(FPSInputController.mDelta.y);
 				}
@@ -130,7 +130,7 @@ public class NguiFonInput : MonoBehaviour {
 			}
 
 		}
-		if(!isPsess || scroll)
+		if(!isPressing || scroll)
 		{
 			FPSInputController.mDelta = Vector2.zero;
 			timeClick = 0;

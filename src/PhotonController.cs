@@ -20,7 +20,7 @@ public class PhotonController : Photon.MonoBehaviour {
 
 	public string mapFromString;
 	public RoomData roomData;
-	private bool _conectingToRoom;
+	private bool _connectingToRoom;
 	public GameObject tempActionPrefab;
 
 	private void Start() {
@@ -140,8 +140,8 @@ public class PhotonController : Photon.MonoBehaviour {
 	}
 
 	public void ConnectToRoom(string roomName) {
-		if (_conectingToRoom) return;
-		_conectingToRoom = true;
+		if (_connectingToRoom) return;
+		_connectingToRoom = true;
 
 		Debug.Log("PhotonController.ConnectToRoom: " + roomName);
 		PhotonNetwork.JoinRoom(roomName);
@@ -153,7 +153,7 @@ public class PhotonController : Photon.MonoBehaviour {
 	}
 
 	private void OnJoinedRoom() {
-		_conectingToRoom = false;
+		_connectingToRoom = false;
 		Debug.Log("PhotonController.OnJoinedRoom");
 
 		PhotonNetwork.isMessageQueueRunning = false;
@@ -169,7 +169,7 @@ public class PhotonController : Photon.MonoBehaviour {
 	}
 
 	private void OnPhotonJoinRoomFailed(object[] codeAndMsg) {
-		_conectingToRoom = false;
+		_connectingToRoom = false;
 
 		if (codeAndMsg.Length > 0) {
 			Debug.LogError(codeAndMsg[0]);

@@ -47,7 +47,7 @@ public class PlayerController : MonoBehaviour {
 
 	void Start() {
 		inst = this;
-		IstPlayer(PlayerPrefs.GetString("PlayerAvatar", "Archer Girl v1.6"));
+		InstantiatePlayer(PlayerPrefs.GetString("PlayerAvatar", "Archer Girl v1.6"));
 	}
 
 	public GameObject GetCharacter(string nameChar) {
@@ -55,7 +55,7 @@ public class PlayerController : MonoBehaviour {
 		return character;
 	}
 
-	public void IstPlayer(string id) {
+	public void InstantiatePlayer(string id) {
 		if(player!=null)
 			Destroy(player);
 		player = (GameObject)Instantiate(GetCharacter(id));
@@ -85,7 +85,7 @@ public class PlayerController : MonoBehaviour {
 
 	void OnLevelWasLoaded(int level) {
 		if(level == 0 && player==null) {
-			IstPlayer(PlayerPrefs.GetString("PlayerAvatar", "Archer Girl v1.6"));
+			InstantiatePlayer(PlayerPrefs.GetString("PlayerAvatar", "Archer Girl v1.6"));
 		}
 	}
 

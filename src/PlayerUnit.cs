@@ -38,7 +38,7 @@ public class PlayerUnit : Context {
 
 	public void Use()
 	{
-		PlayerController.inst.IstPlayer( Name );
+		PlayerController.inst.InstantiatePlayer( Name );
 	}
 
 }
