@@ -21,18 +21,18 @@ public class BanPanel : Context {
     {
         Visible = false;
 
-        var img = (PhotonNetwork.room.customProperties["PlayersIsBuild"] as ExitGames.Client.Photon.Hashtable);
+        var playersIsBuild = (PhotonNetwork.room.customProperties["PlayersIsBuild"] as ExitGames.Client.Photon.Hashtable);
         for (int i=0; i<Units.Count; i++)
         {
             var item = Units.GetItem(i);
             var key = "Player" + item.Player.ID;
 
-            img[key] = item.CanBuild.ToString();
+            playersIsBuild[key] = item.CanBuild.ToString();
 
             PhotonController.instance.photonView.RPC("ChangeCanBuild", item.Player, item.CanBuild);
         }
 
-        PhotonNetwork.room.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "PlayersIsBuild", img } });
+        PhotonNetwork.room.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "PlayersIsBuild", playersIsBuild } });
     }
 
     public void OpenClick()
@@ -42,15 +42,13 @@ public class BanPanel : Context {
 
         Units.Clear();
 
-        var img = (PhotonNetwork.room.customProperties["PlayersIsBuild"] as ExitGames.Client.Photon.Hashtable);
+        var playersIsBuild = (PhotonNetwork.room.customProperties["PlayersIsBuild"] as ExitGames.Client.Photon.Hashtable);
         foreach (var item in PhotonNetwork.playerList)
         {
             if (item != PhotonNetwork.player)
             {
                 var key = "Player" + item.ID;
-                var img1 = img[key];
-
-                var value = Boolean.Parse((string)img1);
+                var value = Boolean.Parse((string)playersIsBuild[key]);
 
                 Units.Add(new BanUnit { Name = item.name, Player = item, CanBuild = value });
             }

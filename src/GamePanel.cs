@@ -22,13 +22,12 @@ public class GamePanel : Context
     {
         if (!Visible) return;
 
-        Builder bs = GameObject.FindObjectOfType<Builder>();
-        if (bs != null)
+        Builder builder = GameObject.FindObjectOfType<Builder>();
+        if (builder != null)
         {
-            Block currBlock = bs.GetSelectedBlock();
-            if (currBlock == null)
+            if (builder.GetSelectedBlock() == null)
             {
-                bs.SetSelectedBlock(BlockSet.instance.GetBlock(0));
+                builder.SetSelectedBlock(BlockSet.instance.GetBlock(0));
             }
         }
 

@@ -60,11 +60,11 @@ public class InventoryPanel : Context {
 
         if (nameFolder == "Blocks")
         {
-            tempFillBlocks();
+            FillBlocks();
         }
         else
         {
-            tempFillObjects(MapObjectController.inst.groups[nameFolder]);            
+            FillObjects(MapObjectController.inst.groups[nameFolder]);            
         }
         ResetPositionByScroll();
     }
@@ -88,7 +88,7 @@ public class InventoryPanel : Context {
         CloseFolder();
     }
 
-    void tempFillBlocks()
+    void FillBlocks()
     {
         BlockUnit unit;
         unit = new BlockUnit { Name = "Remove", BlockID = int.MaxValue, Texture = MapObjectController.inst.removeIcon };
@@ -105,7 +105,7 @@ public class InventoryPanel : Context {
         }
     }
 
-    void tempFillObjects(List<MapObjectAsset> list)
+    void FillObjects(List<MapObjectAsset> list)
     {
         for (int i = 0; i < list.Count; ++i )
         {

@@ -17,11 +17,11 @@ public class LoadMap : MonoBehaviour
     /// The argument is base64 text. It is decoded first, so bad input throws FormatException before
     /// mapFromString is changed.
     /// </summary>
-    public static void Load(string path)
+    public static void Load(string base64)
     {
-        byte[] bytes = Convert.FromBase64String(path);
+        byte[] bytes = Convert.FromBase64String(base64);
 
-        PhotonController.instance.mapFromString = path;
+        PhotonController.instance.mapFromString = base64;
 
         LoadMapsOnBytes(bytes);
     }
@@ -34,19 +34,19 @@ public class LoadMap : MonoBehaviour
 
     public static void GetStandartMapsLoad()
     {
-        var arenaInfo = Resources.Load<TextAsset>("StandartMaps");
+        var mapsAsset = Resources.Load<TextAsset>("StandartMaps");
         char[] delimiterChars = { ':' };
         char[] delimiterChars1 = { ';' };
-        string[] d = arenaInfo.text.Split('\n');
+        string[] lines = mapsAsset.text.Split('\n');
         Dictionary<string, string> standartMaps = new Dictionary<string, string>();
 
-        foreach (var dd in d)
+        foreach (var line in lines)
         {
-            if (dd != string.Empty)
+            if (line != string.Empty)
             {
-                var g1 = dd.Split(delimiterChars);
+                var parts = line.Split(delimiterChars);
                 // A line without ':' throws here, and a repeated map name makes Add throw.
-                standartMaps.Add(g1[0], g1[1]);
+                standartMaps.Add(parts[0], parts[1]);
             }
         }
 

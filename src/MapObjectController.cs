@@ -114,9 +114,9 @@ public class MapObjectController :  MonoBehaviour
 	/// </summary>
 	public bool CanEditObject (GameObject go)
 	{
-        PlayerAction[] anims = go.GetComponentsInChildren<PlayerAction>();
+        PlayerAction[] actions = go.GetComponentsInChildren<PlayerAction>();
 
-        foreach (var action in anims)
+        foreach (var action in actions)
         {
             if (action.isBusy)
                 return false;

@@ -22,10 +22,10 @@ public class MouseOrbit : MonoBehaviour {
 	
 	void Start () {
 		// Only layer 10 is culled early, at 15 units; a zero entry uses the far clip plane.
-		var dd = new float[32];
-		dd[10] = 15;
+		var cullDistances = new float[32];
+		cullDistances[10] = 15;
 		
-		Camera.main.layerCullDistances = dd;
+		Camera.main.layerCullDistances = cullDistances;
 		// Measures cull distance from the camera position, so objects do not pop in and out as the
 		// camera turns.
 		Camera.main.layerCullSpherical = true;

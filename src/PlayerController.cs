@@ -108,12 +108,12 @@ public class PlayerController : MonoBehaviour {
 	}
 
 	static Vector3i ComputeSize(Map map) {
-		Vector3i min = Vector3i.zero;
+		Vector3i max = Vector3i.zero;
 		foreach (Chunk chunk in map.grid.chunks) {
 			if (chunk == null) continue;
-			min = Vector3i.Max(min, chunk.position);
+			max = Vector3i.Max(max, chunk.position);
 		}
-		return min + Vector3i.one;
+		return max + Vector3i.one;
 	}
 
 	void Update() {

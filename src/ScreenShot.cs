@@ -28,14 +28,14 @@ public class ScreenShot : MonoBehaviour {
 		 return b;
 	 }
 	 
-	 public static Texture2D GetScreen(byte[] b64String) {
+	 public static Texture2D GetScreen(byte[] bytes) {
 		 tex = new Texture2D( Screen.width, Screen.height, TextureFormat.ARGB32, false);
-		 if(b64String == null) {
+		 if(bytes == null) {
 			 Debug.Log("String is null");
 			 return tex;
 			 
 		 }
-		 tex.LoadImage(b64String);
+		 tex.LoadImage(bytes);
 		 
 		 return tex;
 	 }
