@@ -80,7 +80,7 @@ public class CardsPanel : Context
         CanBuild = true;
         CreateRoomHelper.inst.OnChangeBuildToggle(CanBuild);
         Password = null;
-        MaxPlayers = 20;
+        MaxPlayers = PhotonController.MAX_PLAYERS;
 
         Use1();
     }

@@ -24,6 +24,6 @@ public class ChamberUnit : Context
 
 		PhotonController.instance.roomData.type = RoomType.Room;
         PhotonController.instance.roomData.name = Name;
-        PhotonController.instance.CreateRoom(Name, string.Empty, false, true, 20);
+        PhotonController.instance.CreateRoom(Name, string.Empty, false, true, PhotonController.MAX_PLAYERS);
     }
 }

@@ -52,7 +52,7 @@ public class CreateChamberPanel : Context
         IslandGeneratorTexture.inst.island.Generate(Map.instance);
         PhotonController.instance.roomData.type = RoomType.Room;
         PhotonController.instance.roomData.name = Name;
-        PhotonController.instance.CreateRoom(Name, string.Empty, false, true, 20);
+        PhotonController.instance.CreateRoom(Name, string.Empty, false, true, PhotonController.MAX_PLAYERS);
 	}
 
     public void CloseClick()

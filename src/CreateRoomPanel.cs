@@ -57,7 +57,7 @@ public class CreateRoomPanel : Context {
         CanBuild = true;
         CreateRoomHelper.inst.OnChangeBuildToggle(CanBuild);
         Password = null;
-        MaxPlayers = 20;        
+        MaxPlayers = PhotonController.MAX_PLAYERS;        
     }
 
 

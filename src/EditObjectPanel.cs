@@ -88,7 +88,7 @@ public class EditObjectPanel : Context
     {
         var mo = MapObjectController.inst.editable.GetComponent<ReferenceMapObject>().mo;
         MapObjectController.inst.editable.transform.position = mo.position;
-        MapObjectController.inst.editable.transform.eulerAngles = new Vector3(0, (float)mo.rotation, 0);
+        MapObjectController.inst.editable.transform.eulerAngles = new Vector3(0, mo.rotation, 0);
 
         if (MapObjectController.inst.isNew)         
             Remove();

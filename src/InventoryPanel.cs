@@ -1,4 +1,3 @@
-using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using EZData;
@@ -41,9 +40,7 @@ public class InventoryPanel : Context {
         Units.Clear();
         Folders.Add(new FolderUnit { Name = "Blocks" });
 
-        ICollection keyCollection = MapObjectController.inst.groups.Keys;
-
-        foreach (string key in keyCollection)
+        foreach (string key in MapObjectController.inst.groups.Keys)
             Folders.Add(new FolderUnit { Name = key });
 
         if(InventoryIcon.instance != null && InventoryIcon.instance.scrollView != null)
@@ -90,18 +87,14 @@ public class InventoryPanel : Context {
 
     void FillBlocks()
     {
-        BlockUnit unit;
-        unit = new BlockUnit { Name = "Remove", BlockID = int.MaxValue, Texture = MapObjectController.inst.removeIcon };
-        Units.Add(unit);
+        Units.Add(new BlockUnit { Name = "Remove", BlockID = MapObjectController.REMOVE_BLOCK, Texture = MapObjectController.inst.removeIcon });
 
         BlockSet blockSet = BlockSet.instance;
 
         for (int i = 0; i < blockSet.Count; ++i)
         {
             Block b = blockSet.GetBlock(i);
-            Texture2D texture2D = BlockSetHelper.GetBlockIcon(b);
-            unit = new BlockUnit { Name = b.name, Texture = texture2D, Block = b };
-            Units.Add(unit);
+            Units.Add(new BlockUnit { Name = b.name, Texture = BlockSetHelper.GetBlockIcon(b), Block = b });
         }
     }
 

@@ -29,6 +29,6 @@ public class LandUnit : Context
         Debug.Log("LoadLand " + Saves);
         LoadMap.Load(Saves);
         // The room is created with a fixed placeholder name, not the saved one, and no password.
-        PhotonController.instance.CreateRoom("TO DO LOAD NAME", string.Empty, true, true, 20);
+        PhotonController.instance.CreateRoom("TO DO LOAD NAME", string.Empty, true, true, PhotonController.MAX_PLAYERS);
     }
 }

@@ -60,7 +60,7 @@ public class NguiFonInput : MonoBehaviour {
 				// else Create Block
 				else if(MapObjectController.inst.currentBlock >= 0)
 				{
-					if(MapObjectController.inst.currentBlock == int.MaxValue)
+					if(MapObjectController.inst.currentBlock == MapObjectController.REMOVE_BLOCK)
 					{
 						Builder.instance.RemoveBlock();
 					}

@@ -69,7 +69,7 @@ public class PhotonController : Photon.MonoBehaviour {
 				}
 				string password = (string)room.CustomProperties["password"];
 				string lan = "English";
-				if((string)room.CustomProperties["language"] != null) {
+				if(room.CustomProperties["language"] != null) {
 					lan = (string) room.CustomProperties["language"];
 				}
 				count++;
@@ -165,7 +165,7 @@ public class PhotonController : Photon.MonoBehaviour {
 
 		Ngui.inst.BanerPanel.Hide();
 
-		Ngui.inst.LandsPanel.RoomName = PhotonNetwork.room.Name.Split(new[] { '_' }, 2)[1] as string;
+		Ngui.inst.LandsPanel.RoomName = PhotonNetwork.room.Name.Split(new[] { '_' }, 2)[1];
 	}
 
 	private void OnPhotonJoinRoomFailed(object[] codeAndMsg) {
@@ -216,9 +216,9 @@ public class PhotonController : Photon.MonoBehaviour {
 		
 		ExitGames.Client.Photon.Hashtable table = PhotonNetwork.room.CustomProperties["PlayersIsBuild"] as ExitGames.Client.Photon.Hashtable;
 		
-		string player_key = "Player"+player.ID;
+		string playerKey = "Player"+player.ID;
 		
-		table.Add(player_key,isBuild.ToString());
+		table.Add(playerKey,isBuild.ToString());
 		PhotonNetwork.room.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "PlayersIsBuild", table } });
 
 		photonView.RPC("SetCanBuild", player, isBuild);
@@ -291,8 +291,8 @@ public class PhotonController : Photon.MonoBehaviour {
 	public void CreateObject(AssetsData asset) {
 		Transform trans = asset.loader.InstantiateAsset().transform;
 		trans.parent = MapObjectController.inst.gameObject.transform;
-		trans.transform.eulerAngles = new Vector3(0, asset.rotation, 0);
-		trans.transform.position = asset.pos;
+		trans.eulerAngles = new Vector3(0, asset.rotation, 0);
+		trans.position = asset.pos;
 		
 		MapObject mobj = new MapObject();
 		mobj.type = asset.type;
@@ -340,9 +340,9 @@ public class PhotonController : Photon.MonoBehaviour {
 	private void OnPhotonPlayerDisconnected(PhotonPlayer player) {
 		ExitGames.Client.Photon.Hashtable table = PhotonNetwork.room.CustomProperties["PlayersIsBuild"] as ExitGames.Client.Photon.Hashtable;
 		
-		string player_key = "Player"+player.ID;
+		string playerKey = "Player"+player.ID;
 		
-		table.Remove(player_key);
+		table.Remove(playerKey);
 		PhotonNetwork.room.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "PlayersIsBuild", table } });
 		
 		photonView.RPC("ClearAllReferenceByPlayer",

@@ -51,8 +51,7 @@ public class PlayerController : MonoBehaviour {
 	}
 
 	public GameObject GetCharacter(string nameChar) {
-		GameObject character = Resources.Load<GameObject>("Resources/" + nameChar);
-		return character;
+		return Resources.Load<GameObject>("Resources/" + nameChar);
 	}
 
 	public void InstantiatePlayer(string id) {
@@ -73,13 +72,11 @@ public class PlayerController : MonoBehaviour {
 
 	public void UpdatePlayers() {
 		Ngui.inst.PlayerPanel.Players.Clear();
-		int cont = 0;
 		for(var i = 0; i < characters.Length;i++) {
 			GameObject character = GetCharacter(characters[i]);
 			Ngui.inst.PlayerPanel.Players.Add(new PlayerUnit() { Name = character.transform.name,
 																 GameObj = character.gameObject,
-																 Id = cont});
-			cont++;
+																 Id = i});
 		}
 	}
 

@@ -66,9 +66,9 @@ public class SavedLandStartPanel : Context
             LoadMap.Load(map);
             PhotonController.instance.roomData.type = RoomType.Land;
             PhotonController.instance.roomData.name = mapname;
-            // The room uses the slot's saved name and a limit of 20, the same value the other room
-            // entry points pass.
-            PhotonController.instance.CreateRoom(mapname, Password, true, true, 20);
+            // The room uses the slot's saved name and the same player limit as the other room entry
+            // points.
+            PhotonController.instance.CreateRoom(mapname, Password, true, true, PhotonController.MAX_PLAYERS);
         }
         CloseClick();
     }
