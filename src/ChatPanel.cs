@@ -15,7 +15,7 @@ public class ChatPanel : Context {
     public string InputText { get { return InputTextProperty.GetValue(); } set { InputTextProperty.SetValue(value); } }
 
     /// <summary>
-    /// Очистить консоль */
+    /// Очистить консоль
     /// </summary>
     public void Reset()
     {

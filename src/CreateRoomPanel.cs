@@ -3,11 +3,11 @@ using UnityEngine;
 using EZData;
 
 /// <summary>
-/// Модель данных и контроллер окна Modal Dialog. */
+/// Модель данных и контроллер окна Modal Dialog.
 /// </summary>
 public class CreateRoomPanel : Context {
     /// <summary>
-    /// Обязательно для асоциации виджета */
+    /// Обязательно для асоциации виджета
     /// </summary>
     private readonly Property<bool> _privateVisibleProperty = new Property<bool>();
     public Property<bool> VisibleProperty { get { return _privateVisibleProperty; } }

@@ -1,11 +1,11 @@
 using UnityEngine;
 using EZData;
 /// <summary>
-/// Модель данных и контроллер окна Modal Dialog. */
+/// Модель данных и контроллер окна Modal Dialog.
 /// </summary>
 public class EnterPasswordPanel : Context {
     /// <summary>
-    /// Обязательно для асоциации виджета */
+    /// Обязательно для асоциации виджета
     /// </summary>
     public string CheckPassword = null;
 

@@ -3,13 +3,12 @@ using UnityEngine;
 using EZData;
 
 /// <summary>
-/// Модель данных и контроллер окна Choose Block. */
+/// Модель данных и контроллер окна Choose Block.
 /// </summary>
 public class InventoryPanel : Context {
     /// <summary>
-    /// Обязательно для асоциации виджета */
+    /// Обязательно для асоциации виджета
     /// </summary>
-    /// 
     private readonly Property<bool> _privateVisibleProperty = new Property<bool>();
     public Property<bool> VisibleProperty { get { return _privateVisibleProperty; } }
     public bool Visible { get { return VisibleProperty.GetValue(); }
