@@ -22,9 +22,9 @@ public class CardsPanel : Context
     public Property<bool> VisibleChosen3Property { get { return _privateVisibleChosen3; } }
     public bool VisibleChosen3 { get { return VisibleChosen3Property.GetValue(); } set { VisibleChosen3Property.SetValue(value); } }
 
-    private readonly Property<int> _privateChangedMap = new Property<int>();
-    public Property<int> ChangedMap { get { return _privateChangedMap; } }
-    public int changedMap { get { return ChangedMap.GetValue(); } set { ChangedMap.SetValue(value); } }
+    private readonly Property<int> _privateChangedMapProperty = new Property<int>();
+    public Property<int> ChangedMapProperty { get { return _privateChangedMapProperty; } }
+    public int ChangedMap { get { return ChangedMapProperty.GetValue(); } set { ChangedMapProperty.SetValue(value); } }
 
     string map = string.Empty;
 

@@ -37,10 +37,10 @@ public class NetworkCharacter : Photon.MonoBehaviour {
 
 			if(photonView.owner != null)
 			{
-				Transform nPref = Instantiate(namePrefab) as Transform;
-				nPref.parent = transform;
-				nPref.localPosition = new Vector3(0f,2.2f,0);
-				nPref.GetComponent<TextMesh>().text = photonView.owner.NickName;
+				Transform nameLabel = Instantiate(namePrefab) as Transform;
+				nameLabel.parent = transform;
+				nameLabel.localPosition = new Vector3(0f,2.2f,0);
+				nameLabel.GetComponent<TextMesh>().text = photonView.owner.NickName;
 				
 				_nameUnit = new NameUnit(){ Name = photonView.owner.NickName, Position = Vector3.zero };
 				Ngui.inst.PlayersNamePanel.Units.Add(_nameUnit);

@@ -300,9 +300,9 @@ public class PhotonController : Photon.MonoBehaviour {
 		mobj.rotation = asset.rotation;
 		mobj.go = trans.gameObject;
 		
-		ReferenceMapObject refe = trans.gameObject.AddComponent<ReferenceMapObject>();
+		ReferenceMapObject reference = trans.gameObject.AddComponent<ReferenceMapObject>();
 		
-		refe.mo = mobj;
+		reference.mo = mobj;
 		
 		PlayerActionData[] actionData = trans.GetComponentsInChildren<PlayerActionData>();
 		
